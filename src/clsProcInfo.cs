@@ -70,7 +70,7 @@ namespace ProcessViewWinApp
         public clsProcInfo(Process proc)
         {
             // プロセスからの情報取得
-            HostName = proc.MachineName;
+            HostName = proc.MachineName ?? "";    // Mono gives null for a process of this machine
             ProcID = proc.Id;
             HandleCount = proc.HandleCount;
             PrivateMemorySize = proc.PrivateMemorySize;

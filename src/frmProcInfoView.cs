@@ -521,7 +521,7 @@ namespace ProcessViewWinApp
 			// ExitTime and ExitCode are read only for a process on this machine that has exited.
 			// On a running or remote process those properties throw, so the line shows "--"
 			// instead.
-			if(pi.MachineName == "." && pi.HasExited)
+			if(isLocal(pi) && pi.HasExited)
 			{
 				info += string.Format("ExitTime:{0}", pi.ExitTime);
 			}
@@ -530,7 +530,7 @@ namespace ProcessViewWinApp
 				info += string.Format("ExitTime:--");
 			}
 			info += "\r\n";
-			if(pi.MachineName == "." && pi.HasExited)
+			if(isLocal(pi) && pi.HasExited)
 			{
 				info += string.Format("ExitCode:{0}", pi.ExitCode);
 			}
@@ -542,7 +542,7 @@ namespace ProcessViewWinApp
 			// Handle, PriorityClass, PriorityBoostEnabled and the main window data need a handle
 			// opened on the process, which only works for a local process ("."). Remote processes
 			// get "--" or no section at all.
-			if(pi.MachineName == ".")
+			if(isLocal(pi))
 			{
 				info += string.Format("Handle:{0}", pi.Handle);
 			}
@@ -562,7 +562,7 @@ namespace ProcessViewWinApp
 			info+= "\r\n";
 			info += string.Format("BasePriority:{0}", pi.BasePriority);
 			info += "\r\n";
-			if(pi.MachineName == ".")
+			if(isLocal(pi))
 			{
 				info += string.Format("PriorityClass:{0}", pi.PriorityClass);
 			}
@@ -571,7 +571,7 @@ namespace ProcessViewWinApp
 				info += string.Format("PriorityClass:--");
 			}
 			info += "\r\n";
-			if(pi.MachineName == ".")
+			if(isLocal(pi))
 			{
 				info += string.Format("PriorityBoostEnabled:{0}", pi.PriorityBoostEnabled);
 			}
@@ -585,7 +585,7 @@ namespace ProcessViewWinApp
 			//
 			//MainWindow
 			//
-			if(pi.MachineName == ".")
+			if(isLocal(pi))
 			{
 				info += ">>MainWindow";
 				info+= "\r\n";
@@ -627,6 +627,13 @@ namespace ProcessViewWinApp
 			return info;
 		}
 		//
+		//このマシンのプロセスか("."、Monoではnull)
+		//
+		private bool isLocal(Process pi)
+		{
+			return pi.MachineName == "." || pi.MachineName == null;
+		}
+		//
 		//Thread情報
 		//pi=Process
 		//
@@ -639,6 +646,11 @@ namespace ProcessViewWinApp
 			int cnt = 0;
 			foreach (ProcessThread pt in pi.Threads)
 			{
+				// Mono lists each thread as a null entry
+				if(pt == null)
+				{
+					continue;
+				}
 				cnt++;
 				//
 				//BasicInfo
@@ -677,7 +689,7 @@ namespace ProcessViewWinApp
 				// The thread PriorityLevel and PriorityBoostEnabled are read only for a local
 				// process for the same reason; BasePriority and CurrentPriority come from the
 				// snapshot and work for remote ones too.
-				if(pi.MachineName == ".")
+				if(isLocal(pi))
 				{
 					info += string.Format("PriorityLevel:{0}", pt.PriorityLevel);
 				}
@@ -686,7 +698,7 @@ namespace ProcessViewWinApp
 					info += string.Format("PriorityLevel:--");
 				}
 				info += "\r\n";
-				if(pi.MachineName == ".")
+				if(isLocal(pi))
 				{
 					info += string.Format("PriorityBoostEnabled:{0}", pt.PriorityBoostEnabled);
 				}
@@ -722,7 +734,7 @@ namespace ProcessViewWinApp
 			string info = "";
 			// Module data can only be read from a local process. For a remote one this returns an
 			// empty string and leaves the module list and icon as they are.
-			if(pi.MachineName == ".")
+			if(isLocal(pi))
 			{
 				//
 				//メインモジュール
