@@ -81,12 +81,14 @@ namespace ProcessViewWinApp.Tests
 		[Fact]
 		public void J3_DetailShowsTheProcessAndItsModulesAndClosingClearsTheView()
 		{
-			Process child = Ui.StartSleep();
+			Process child = null;
 			try
 			{
 				Ui.Run(() =>
 				{
 					frmMain main = Ui.ShowMain();
+					child = Ui.StartSleep();
+					Ui.Click(main, "mnuRefresh");
 					Ui.Select(main, child.Id);
 					Ui.Click(main, "mnuDetail");
 					clsProcInfo pi = Ui.ProcInfo(main, child.Id);
@@ -107,7 +109,7 @@ namespace ProcessViewWinApp.Tests
 			}
 			finally
 			{
-				Ui.End(child);
+				if (child != null) Ui.End(child);
 			}
 		}
 
@@ -280,10 +282,11 @@ namespace ProcessViewWinApp.Tests
 				Ui.Click(main, "cbFileStop");
 				Assert.True(Ui.Field<Button>(main, "cbFileStart").Enabled);
 
-				bool busy = false;
-				Ui.Click(main, "cbMemStart");
-				Assert.True(Ui.WaitUntil(() => (busy |= message.Text == "MemoryStress: busy") && message.Text == "MemoryStress: idle"));
 				clsStressRunCtl memStress = Ui.Field<clsStressRunCtl>(main, "memStress");
+				bool busy = false;
+				memStress.OnBusy += method => busy = true;
+				Ui.Click(main, "cbMemStart");
+				Assert.True(Ui.WaitUntil(() => busy && message.Text == "MemoryStress: idle"));
 				Assert.NotNull(Ui.Field<byte[]>(memStress, "mngMem"));
 				Ui.Click(main, "cbMemStop");
 				Assert.Null(Ui.Field<byte[]>(memStress, "mngMem"));
