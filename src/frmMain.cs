@@ -46,10 +46,12 @@ namespace ProcessViewWinApp
 		private System.Windows.Forms.Button cbIdleStop;
 		private System.Windows.Forms.DataGridView dgvReserve;
 		private System.Windows.Forms.Button cbResvApply;
+		private System.Windows.Forms.Panel pnlReserve;
 		private System.Windows.Forms.ListView lvwService;
 		private System.Windows.Forms.Button cbSvcRefresh;
 		private System.Windows.Forms.Button cbSvcStart;
 		private System.Windows.Forms.Button cbSvcStop;
+		private System.Windows.Forms.Panel pnlService;
 		private System.Windows.Forms.GroupBox grpMemStress;
 		private System.Windows.Forms.Label label5;
 		private System.Windows.Forms.Label label6;
@@ -165,10 +167,12 @@ namespace ProcessViewWinApp
 			this.cbIdleStop = new System.Windows.Forms.Button();
 			this.dgvReserve = new System.Windows.Forms.DataGridView();
 			this.cbResvApply = new System.Windows.Forms.Button();
+			this.pnlReserve = new System.Windows.Forms.Panel();
 			this.lvwService = new System.Windows.Forms.ListView();
 			this.cbSvcRefresh = new System.Windows.Forms.Button();
 			this.cbSvcStart = new System.Windows.Forms.Button();
 			this.cbSvcStop = new System.Windows.Forms.Button();
+			this.pnlService = new System.Windows.Forms.Panel();
 			this.grpMemStress = new System.Windows.Forms.GroupBox();
 			this.label5 = new System.Windows.Forms.Label();
 			this.label6 = new System.Windows.Forms.Label();
@@ -196,6 +200,8 @@ namespace ProcessViewWinApp
 			this.tabReserve.SuspendLayout();
 			this.tabService.SuspendLayout();
 			this.tabStress.SuspendLayout();
+			this.pnlReserve.SuspendLayout();
+			this.pnlService.SuspendLayout();
 			this.grpIdle.SuspendLayout();
 			this.grpMemStress.SuspendLayout();
 			this.grpFileStress.SuspendLayout();
@@ -462,7 +468,7 @@ namespace ProcessViewWinApp
 			// tabReserve
 			// 
 			this.tabReserve.Controls.Add(this.dgvReserve);
-			this.tabReserve.Controls.Add(this.cbResvApply);
+			this.tabReserve.Controls.Add(this.pnlReserve);
 			this.tabReserve.Location = new System.Drawing.Point(4, 21);
 			this.tabReserve.Name = "tabReserve";
 			this.tabReserve.Size = new System.Drawing.Size(632, 413);
@@ -473,19 +479,25 @@ namespace ProcessViewWinApp
 			// 
 			this.dgvReserve.AllowUserToAddRows = false;
 			this.dgvReserve.AllowUserToDeleteRows = false;
-			this.dgvReserve.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
-				| System.Windows.Forms.AnchorStyles.Left) 
-				| System.Windows.Forms.AnchorStyles.Right)));
-			this.dgvReserve.Location = new System.Drawing.Point(8, 8);
+			this.dgvReserve.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.dgvReserve.Location = new System.Drawing.Point(0, 0);
 			this.dgvReserve.Name = "dgvReserve";
-			this.dgvReserve.Size = new System.Drawing.Size(616, 360);
+			this.dgvReserve.Size = new System.Drawing.Size(632, 373);
 			this.dgvReserve.TabIndex = 0;
+			// 
+			// pnlReserve
+			// 
+			this.pnlReserve.Controls.Add(this.cbResvApply);
+			this.pnlReserve.Dock = System.Windows.Forms.DockStyle.Bottom;
+			this.pnlReserve.Location = new System.Drawing.Point(0, 373);
+			this.pnlReserve.Name = "pnlReserve";
+			this.pnlReserve.Size = new System.Drawing.Size(632, 40);
+			this.pnlReserve.TabIndex = 1;
 			// 
 			// cbResvApply
 			// 
-			this.cbResvApply.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
 			this.cbResvApply.FlatStyle = System.Windows.Forms.FlatStyle.System;
-			this.cbResvApply.Location = new System.Drawing.Point(552, 380);
+			this.cbResvApply.Location = new System.Drawing.Point(8, 8);
 			this.cbResvApply.Name = "cbResvApply";
 			this.cbResvApply.Size = new System.Drawing.Size(72, 24);
 			this.cbResvApply.TabIndex = 1;
@@ -495,9 +507,7 @@ namespace ProcessViewWinApp
 			// tabService
 			// 
 			this.tabService.Controls.Add(this.lvwService);
-			this.tabService.Controls.Add(this.cbSvcRefresh);
-			this.tabService.Controls.Add(this.cbSvcStart);
-			this.tabService.Controls.Add(this.cbSvcStop);
+			this.tabService.Controls.Add(this.pnlService);
 			this.tabService.Location = new System.Drawing.Point(4, 21);
 			this.tabService.Name = "tabService";
 			this.tabService.Size = new System.Drawing.Size(632, 413);
@@ -506,26 +516,34 @@ namespace ProcessViewWinApp
 			// 
 			// lvwService
 			// 
-			this.lvwService.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
-				| System.Windows.Forms.AnchorStyles.Left) 
-				| System.Windows.Forms.AnchorStyles.Right)));
+			this.lvwService.Dock = System.Windows.Forms.DockStyle.Fill;
 			this.lvwService.Columns.Add("DisplayName", 400, HorizontalAlignment.Left);
 			this.lvwService.Columns.Add("Status", 120, HorizontalAlignment.Left);
 			this.lvwService.FullRowSelect = true;
 			this.lvwService.GridLines = true;
 			this.lvwService.HideSelection = false;
-			this.lvwService.Location = new System.Drawing.Point(8, 8);
+			this.lvwService.Location = new System.Drawing.Point(0, 0);
 			this.lvwService.MultiSelect = false;
 			this.lvwService.Name = "lvwService";
-			this.lvwService.Size = new System.Drawing.Size(616, 360);
+			this.lvwService.Size = new System.Drawing.Size(632, 373);
 			this.lvwService.TabIndex = 0;
 			this.lvwService.View = System.Windows.Forms.View.Details;
 			// 
+			// pnlService
+			// 
+			this.pnlService.Controls.Add(this.cbSvcRefresh);
+			this.pnlService.Controls.Add(this.cbSvcStart);
+			this.pnlService.Controls.Add(this.cbSvcStop);
+			this.pnlService.Dock = System.Windows.Forms.DockStyle.Bottom;
+			this.pnlService.Location = new System.Drawing.Point(0, 373);
+			this.pnlService.Name = "pnlService";
+			this.pnlService.Size = new System.Drawing.Size(632, 40);
+			this.pnlService.TabIndex = 1;
+			// 
 			// cbSvcRefresh
 			// 
-			this.cbSvcRefresh.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
 			this.cbSvcRefresh.FlatStyle = System.Windows.Forms.FlatStyle.System;
-			this.cbSvcRefresh.Location = new System.Drawing.Point(8, 380);
+			this.cbSvcRefresh.Location = new System.Drawing.Point(8, 8);
 			this.cbSvcRefresh.Name = "cbSvcRefresh";
 			this.cbSvcRefresh.Size = new System.Drawing.Size(72, 24);
 			this.cbSvcRefresh.TabIndex = 1;
@@ -534,9 +552,8 @@ namespace ProcessViewWinApp
 			// 
 			// cbSvcStart
 			// 
-			this.cbSvcStart.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
 			this.cbSvcStart.FlatStyle = System.Windows.Forms.FlatStyle.System;
-			this.cbSvcStart.Location = new System.Drawing.Point(464, 380);
+			this.cbSvcStart.Location = new System.Drawing.Point(88, 8);
 			this.cbSvcStart.Name = "cbSvcStart";
 			this.cbSvcStart.Size = new System.Drawing.Size(72, 24);
 			this.cbSvcStart.TabIndex = 2;
@@ -545,9 +562,8 @@ namespace ProcessViewWinApp
 			// 
 			// cbSvcStop
 			// 
-			this.cbSvcStop.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
 			this.cbSvcStop.FlatStyle = System.Windows.Forms.FlatStyle.System;
-			this.cbSvcStop.Location = new System.Drawing.Point(552, 380);
+			this.cbSvcStop.Location = new System.Drawing.Point(168, 8);
 			this.cbSvcStop.Name = "cbSvcStop";
 			this.cbSvcStop.Size = new System.Drawing.Size(72, 24);
 			this.cbSvcStop.TabIndex = 3;
@@ -835,6 +851,8 @@ namespace ProcessViewWinApp
 			this.tabProcess.ResumeLayout(false);
 			this.tabReserve.ResumeLayout(false);
 			this.tabService.ResumeLayout(false);
+			this.pnlReserve.ResumeLayout(false);
+			this.pnlService.ResumeLayout(false);
 			this.tabStress.ResumeLayout(false);
 			this.grpIdle.ResumeLayout(false);
 			this.grpMemStress.ResumeLayout(false);
