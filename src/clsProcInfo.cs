@@ -96,6 +96,11 @@ namespace ProcessViewWinApp
                 if (HostName == "" || HostName == ".")
                 {
                     procInfo = Process.GetProcessById(ProcID);
+                    // Mono still answers for a local process that has ended; take it as not found.
+                    if (procInfo.HasExited)
+                    {
+                        procInfo = null;
+                    }
                 }
                 else
                 {
@@ -272,6 +277,12 @@ namespace ProcessViewWinApp
 
                     // プロセス情報取得
                     Process tmpProc = Process.GetProcessById(ProcID);
+                    // Mono does not throw for a process that has ended; stop as the catch does.
+                    if (tmpProc.HasExited)
+                    {
+                        idleCheckStop();
+                        break;
+                    }
                     if ((tmpProc.UserProcessorTime - UserProcessorTime).Duration().TotalMilliseconds == 0 &&
                         HandleCountChanged == false && PrivateMemorySizeChanged == false && ThreadCountChanged == false)
                     {

@@ -224,11 +224,7 @@ namespace ProcessViewWinApp
             }
 
             // 無くなったプロセス検出
-            int afterCount = procListCurrent.Length;
             int beforeCount = m_procListBefore.Length;
-            // Removals are only looked for when the list shrank; if one process ends and another
-            // starts in the same refresh, the ended one stays in m_htMemory.
-            if (afterCount < beforeCount)
             {
                 // 無くなったプロセスがある
                 for (int i = 0; i < beforeCount; i++)

@@ -39,9 +39,16 @@ namespace ProcessViewWinApp.Tests
 				Assert.Null(Ui.Row(main, child.Id));
 				Ui.Click(main, "mnuRefresh");
 				Assert.NotNull(Ui.Row(main, child.Id));
+				// One ends and two start between the refreshes, so the list grows.
 				Ui.End(child);
+				Process first = Ui.StartSleep();
+				Process second = Ui.StartSleep();
 				Ui.Click(main, "mnuRefresh");
 				Assert.Null(Ui.Row(main, child.Id));
+				Assert.NotNull(Ui.Row(main, first.Id));
+				Assert.NotNull(Ui.Row(main, second.Id));
+				Ui.End(first);
+				Ui.End(second);
 				main.Close();
 			});
 		}
@@ -111,6 +118,26 @@ namespace ProcessViewWinApp.Tests
 			{
 				if (child != null) Ui.End(child);
 			}
+		}
+
+		[Fact]
+		public void J3_DetailOfAProcessThatEndedAfterTheRefreshShowsItAsEnded()
+		{
+			Ui.Run(() =>
+			{
+				frmMain main = Ui.ShowMain();
+				Process outside = Ui.StartOutside();
+				Ui.Click(main, "mnuRefresh");
+				Ui.Select(main, outside.Id);
+				Ui.EndOutside(outside);
+				Ui.Click(main, "mnuDetail");
+				frmProcInfoView view = Ui.ProcInfo(main, outside.Id).ProcInfoView;
+				Application.DoEvents();
+				Assert.Equal("[終了しました。]", Ui.Field<TextBox>(view, "txProcInfo").Text);
+				Ui.Click(main, "mnuRefresh");
+				Assert.Null(Ui.Row(main, outside.Id));
+				main.Close();
+			});
 		}
 
 		[Fact]

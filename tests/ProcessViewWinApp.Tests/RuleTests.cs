@@ -111,6 +111,30 @@ namespace ProcessViewWinApp.Tests
 		}
 
 		[Fact]
+		public void ProcInfo_ARepeatingCheckStopsWhenItsProcessEnds()
+		{
+			string file = Path.Combine(Ui.TempDir(), "repeat.txt");
+			Process outside = Ui.StartOutside();
+			try
+			{
+				clsProcInfo pi = new clsProcInfo(outside);
+				appendOnIdle(pi, file, 500);
+				pi.ProcExecuteRepeat = true;
+				pi.calcDelta(outside, outside);
+				Assert.True(Ui.WaitUntil(() => lineCount(file) >= 2));
+				Ui.EndOutside(outside);
+				Assert.True(Ui.WaitUntil(() => pi.IdleCheck == false, 5000));
+				int lines = lineCount(file);
+				Thread.Sleep(1500);
+				Assert.Equal(lines, lineCount(file));
+			}
+			finally
+			{
+				Ui.EndOutside(outside);
+			}
+		}
+
+		[Fact]
 		public void ProcInfo_OSShutdownReachesTheStandIn()
 		{
 			string stubs = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs"));

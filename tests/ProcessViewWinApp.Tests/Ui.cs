@@ -142,6 +142,28 @@ namespace ProcessViewWinApp.Tests
 			child.WaitForExit();
 		}
 
+		/// <summary>
+		/// A process that the program did not start: a shell that waits on it reaps it when it ends.
+		/// </summary>
+		public static Process StartOutside()
+		{
+			ProcessStartInfo psInfo = new ProcessStartInfo("sh", "-c \"sleep 300 >/dev/null 2>&1 & echo $!; wait\"");
+			psInfo.UseShellExecute = false;
+			psInfo.RedirectStandardOutput = true;
+			Process sh = Process.Start(psInfo);
+			return Process.GetProcessById(int.Parse(sh.StandardOutput.ReadLine()));
+		}
+
+		public static void EndOutside(Process outside)
+		{
+			string procDir = "/proc/" + outside.Id;
+			if (Directory.Exists(procDir))
+			{
+				outside.Kill();
+			}
+			Assert.True(WaitUntil(() => !Directory.Exists(procDir)));
+		}
+
 		public static string TempDir()
 		{
 			string dir = Path.Combine(Path.GetTempPath(), "pvtest-" + Guid.NewGuid().ToString("N"));
