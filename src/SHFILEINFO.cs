@@ -17,7 +17,7 @@ namespace ProcessViewWinApp
 		/// <summary>
 		///		アイコンのインデックス
 		/// </summary>
-		public IntPtr iIcon; 
+		public int iIcon; 
 
 		/// <summary>
 		///		アイコン属性値

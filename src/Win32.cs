@@ -46,6 +46,14 @@ namespace ProcessViewWinApp
 			uint cbSizeFileInfo,
 			uint uFlags);
 
+		/// <summary>
+		///		アイコンを破棄します。
+		/// </summary>
+		/// <param name="hIcon">破棄するアイコンのハンドル</param>
+		/// <returns>成功した場合はtrue</returns>
+		[DllImport("user32.dll", EntryPoint = "DestroyIcon")]
+		public static extern bool DestroyIcon(IntPtr hIcon);
+
 		#endregion
 	}
 }

@@ -82,8 +82,11 @@ namespace ProcessViewWinApp
             LoggingStarted = false;
             // Idleチェック
             idleCheckReset();
-            // Set after idleCheckReset because the reset zeroes it.
-            UserProcessorTime = proc.UserProcessorTime;
+            // Set after idleCheckReset because the reset zeroes it. A remote process gives no CPU time.
+            if (HostName == "" || HostName == ".")
+            {
+                UserProcessorTime = proc.UserProcessorTime;
+            }
         }
         // 対象のプロセスを取得する
         public Process GetProcessOnSelectedHost()
@@ -228,7 +231,7 @@ namespace ProcessViewWinApp
 
                     // プロセス起動Threadを作成する
                     // 同じ起動先のプロセス実行はできないので無視する
-                    if (idleThread == null)
+                    if (idleThread == null || !idleThread.IsAlive)
                     {
                         idleThread = new Thread(new ThreadStart(this.ThreadProc));
                         idleThread.Name = "idle[" + procNew.Id.ToString() + "]Thread";
@@ -254,9 +257,13 @@ namespace ProcessViewWinApp
                     idleThread = null;
                 }
             }
-            // The baseline always moves to the newest sample, so the next diff covers one refresh
-            // interval.
-            UserProcessorTime = procNew.UserProcessorTime;
+            // While idle checking is on, the baseline moves to the newest sample, so the next diff
+            // covers one refresh interval. Only the idle check needs CPU time, which a remote
+            // process does not give.
+            if (IdleCheck)
+            {
+                UserProcessorTime = procNew.UserProcessorTime;
+            }
         }
 
         /// <summary>
@@ -276,9 +283,9 @@ namespace ProcessViewWinApp
                     }
 
                     // プロセス情報取得
-                    Process tmpProc = Process.GetProcessById(ProcID);
-                    // Mono does not throw for a process that has ended; stop as the catch does.
-                    if (tmpProc.HasExited)
+                    Process tmpProc = GetProcessOnSelectedHost();
+                    // Null for a process that has ended; stop as the catch does.
+                    if (tmpProc == null)
                     {
                         idleCheckStop();
                         break;
@@ -287,9 +294,11 @@ namespace ProcessViewWinApp
                         HandleCountChanged == false && PrivateMemorySizeChanged == false && ThreadCountChanged == false)
                     {
                         // Idle判定
-                        TimeSpan diffTime = DateTime.Now - IdleStartDateTime;
+                        DateTime idleStart = IdleStartDateTime;
+                        TimeSpan diffTime = DateTime.Now - idleStart;
                         // Duration makes the span absolute, so a clock step backwards also counts.
-                        if (diffTime.Duration().TotalMilliseconds >= IdleInterval)
+                        // MaxValue: a restart or reset has not opened a new span yet.
+                        if (idleStart != DateTime.MaxValue && diffTime.Duration().TotalMilliseconds >= IdleInterval)
                         {
                             // ActionForLongerIdle
                             // IdleIntervalに到達
@@ -319,6 +328,7 @@ namespace ProcessViewWinApp
                         IdleStartDateTime = DateTime.Now;
                         Console.WriteLine("[{0}.Thread]IdleCancel={1}", tmpProc.Id, DateTime.Now);
                     }
+                    tmpProc.Dispose();
 
                     Thread.Sleep(500);
                 } while (IdleThreadHandle == false);

@@ -149,6 +149,14 @@ namespace ProcessViewWinApp
                 }
                 return;
             }
+            // After a failed listing there is no baseline: clear the entries as Reset does and take
+            // every process listed now as new, so that IncNotify shows each one again.
+            if (m_procListBefore == null)
+            {
+                Reset();
+                m_procListBefore = new Process[0];
+                m_htMemory = new Hashtable();
+            }
             // プロセス増減チェックと情報更新
             int procListCurrentCount = procListCurrent.Length;
             for (int i = 0; i < procListCurrentCount; i++)
@@ -163,9 +171,6 @@ namespace ProcessViewWinApp
 
                     belongedUUID = false;
 
-                    // This throws if m_procListBefore is null after an earlier empty refresh; the
-                    // catch logs it, and the unmatched-process path is then skipped for this
-                    // entry.
                     int procListLength = m_procListBefore.Length;
                     for (int j = 0; j < procListLength; j++)
                     {
@@ -253,8 +258,12 @@ namespace ProcessViewWinApp
                         // 片づけ行為(IdleCheckがまだ継続している場合IdleTimeoutを模倣する)
                         clsProcInfo proceInfo =(clsProcInfo)m_htMemory[realUUID];
                         // A process that vanished while idle checking was on runs its idle action
-                        // once, as if the timeout had been reached.
-                        proceInfo.idleForceExec();
+                        // once, as if the timeout had been reached. One whose entry could not be
+                        // made has no idle check.
+                        if (proceInfo != null)
+                        {
+                            proceInfo.idleForceExec();
+                        }
                         // この監視中のプロセスは存在しない
                         m_htMemory.Remove(realUUID);
                         // Decreaseメソッド

@@ -81,6 +81,7 @@ namespace ProcessViewWinApp
 			this.timer.Change(10, 0);
 			this.thisThread.Join();
 			this.thisThread = null;
+			this.timer.Dispose();
 			
 		}
 		/// <summary>

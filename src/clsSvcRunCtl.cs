@@ -70,6 +70,8 @@ namespace ProcessViewWinApp
 			this.thisThread.Name =
 				scResult.DisplayName +
 					toStatus.ToString() + "Thread";
+			// A stop that never completes keeps the thread polling; it must not keep the program alive.
+			this.thisThread.IsBackground = true;
 			this.thisThread.Start();
 			return true;
 		}
@@ -88,13 +90,13 @@ namespace ProcessViewWinApp
                     return;
                 }
                 ServiceControllerStatus wkStatus = scTmp.Status;
-                // Intermediate states are only reported. The loop ends only when the status equals
-                // the target.
+                // Intermediate states are only reported. The loop ends when the status equals
+                // the target, or at Stopped, where a start that failed leaves the service.
                 switch (wkStatus)
                 {
                     case ServiceControllerStatus.Stopped:
                     case ServiceControllerStatus.Running:
-                        if(this.toDoneStatus == scTmp.Status){
+                        if(this.toDoneStatus == scTmp.Status || wkStatus == ServiceControllerStatus.Stopped){
                             isDone = true;
                         }
                         break;

@@ -178,12 +178,14 @@ namespace ProcessViewWinApp
 		private void lvwProcessColumn_SelectedIndexChanged(
 			object sender, System.EventArgs e)
 		{
-			// When nothing is selected, getSelectedIndex returns 0, so the buttons are set as for
-			// the first row.
+			// When nothing is selected, both buttons are off; a single row moves neither way.
 			int nSelNum = getSelectedIndex();
-			if (nSelNum == 0){
+			if (this.lvwProcessColumn.SelectedItems.Count == 0){
 				this.cbUp.Enabled = false;
-				this.cbDown.Enabled = true;
+				this.cbDown.Enabled = false;
+			} else if (nSelNum == 0){
+				this.cbUp.Enabled = false;
+				this.cbDown.Enabled = (this.lvwProcessColumn.Items.Count > 1);
 			} else if (nSelNum == (this.lvwProcessColumn.Items.Count - 1)) {
 				this.cbUp.Enabled = true;
 				this.cbDown.Enabled = false;

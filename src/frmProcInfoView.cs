@@ -404,6 +404,7 @@ namespace ProcessViewWinApp
 			if(pi != null)
 			{
 				this.txModuleInfo.Text = this.makeModuleInfoString(pi);
+				pi.Dispose();
 			}
 			this.txTermsProcess.Text = this.makeTermsProcessString();
 			this.txTermsModule.Text = this.makeTermsModuleString();
@@ -439,6 +440,7 @@ namespace ProcessViewWinApp
 				// ToBitmap makes its own copy, so the image does not depend on the Icon that was
 				// fetched.
 				this.picIcon.Image = icon.ToBitmap();
+				Win32.DestroyIcon(icon.Handle);
 			}
 		}
 		//
@@ -500,6 +502,10 @@ namespace ProcessViewWinApp
 			//スレッド情報
 			//
 			this.txThreadInfo.Text = this.makeTreadInfoString(pi);
+			if(pi != this.piFirst)
+			{
+				pi.Dispose();
+			}
 			
 		}
 		//
@@ -516,7 +522,7 @@ namespace ProcessViewWinApp
 			info+= "\r\n";
 			info += string.Format("ProcessName:{0}", pi.ProcessName);
 			info += "\r\n";
-			info += string.Format("StartTime:{0}", pi.StartTime);
+			info += string.Format("StartTime:{0}", isLocal(pi) ? pi.StartTime.ToString() : "--");
 			info += "\r\n";
 			// ExitTime and ExitCode are read only for a process on this machine that has exited.
 			// On a running or remote process those properties throw, so the line shows "--"
@@ -661,7 +667,7 @@ namespace ProcessViewWinApp
 				info += "\r\n";
 				info += string.Format("StartAddress:{0}", pt.StartAddress);
 				info += "\r\n";
-				info += string.Format("StartTime:{0}", pt.StartTime);
+				info += string.Format("StartTime:{0}", isLocal(pi) ? pt.StartTime.ToString() : "--");
 				info += "\r\n";
 				info += string.Format("ThreadState:{0}", pt.ThreadState);
 				info += "\r\n";
@@ -713,11 +719,11 @@ namespace ProcessViewWinApp
 				//
 				info += string.Format(">>[{0}]ProcessorTime", cnt);
 				info += "\r\n";
-				info += string.Format("PrivilegedProcessorTime:{0}", pt.PrivilegedProcessorTime);
+				info += string.Format("PrivilegedProcessorTime:{0}", isLocal(pi) ? pt.PrivilegedProcessorTime.ToString() : "--");
 				info += "\r\n";
-				info += string.Format("TotalProcessorTime:{0}", pt.TotalProcessorTime);
+				info += string.Format("TotalProcessorTime:{0}", isLocal(pi) ? pt.TotalProcessorTime.ToString() : "--");
 				info += "\r\n";
-				info += string.Format("UserProcessorTime:{0}", pt.UserProcessorTime);
+				info += string.Format("UserProcessorTime:{0}", isLocal(pi) ? pt.UserProcessorTime.ToString() : "--");
 				info += "\r\n";
 
 				info += "\r\n";

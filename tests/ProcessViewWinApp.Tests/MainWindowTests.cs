@@ -172,6 +172,8 @@ namespace ProcessViewWinApp.Tests
 					Ui.Click(dlg, "cbDown");
 					columns.Items[3].Selected = true;
 					Ui.Click(dlg, "cbUp");
+					columns.Items[2].Selected = false;
+					Assert.False(Ui.Field<Button>(dlg, "cbUp").Enabled || Ui.Field<Button>(dlg, "cbDown").Enabled);
 					columns.Items[7].Checked = false;
 					Ui.Click(dlg, "cbOK");
 				});

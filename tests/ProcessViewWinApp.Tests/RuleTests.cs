@@ -31,7 +31,7 @@ namespace ProcessViewWinApp.Tests
 		}
 
 		[Fact]
-		public void ProcListMng_UnknownHostEmptiesTheList()
+		public void ProcListMng_UnknownHostEmptiesTheListUntilAHostAnswersAgain()
 		{
 			clsProcListMng mng = new clsProcListMng();
 			bool emptied = false;
@@ -40,6 +40,14 @@ namespace ProcessViewWinApp.Tests
 			mng.Refresh();
 			Assert.True(emptied);
 			Assert.Null(mng.CurrentList());
+
+			int self = Process.GetCurrentProcess().Id;
+			bool added = false;
+			mng.IncNotify += proc => added |= (proc.Id == self);
+			mng.HostName = "";
+			mng.Refresh();
+			Assert.True(added);
+			Assert.NotNull(mng.GetProcInfoById(self));
 		}
 
 		[Fact]
@@ -90,6 +98,28 @@ namespace ProcessViewWinApp.Tests
 			}
 			finally
 			{
+				Ui.End(child);
+			}
+		}
+
+		[Fact]
+		public void ProcInfo_ACheckStartedAgainWhileItsThreadRunsWaitsForTheInterval()
+		{
+			string file = Path.Combine(Ui.TempDir(), "again.txt");
+			Process child = Ui.StartSleep();
+			clsProcInfo pi = new clsProcInfo(child);
+			try
+			{
+				appendOnIdle(pi, file, 60000);
+				pi.calcDelta(child, child);
+				pi.idleCheckStop();
+				appendOnIdle(pi, file, 60000);
+				Thread.Sleep(1500);
+				Assert.Equal(0, lineCount(file));
+			}
+			finally
+			{
+				pi.idleCheckStop();
 				Ui.End(child);
 			}
 		}
@@ -165,6 +195,35 @@ namespace ProcessViewWinApp.Tests
 			Assert.False(new clsSvcRunCtl().Run(sc, ServiceControllerStatus.Stopped));
 			Assert.False(new clsSvcRunCtl().Run(sc, ServiceControllerStatus.Paused));
 			Assert.Equal(ServiceControllerStatus.Stopped, sc.Status);
+		}
+
+		[Fact]
+		public void SvcRunCtl_AStartThatFailsEndsThePolling()
+		{
+			// A service whose command ends at once: each start fails and leaves it stopped.
+			string list = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "services.txt");
+			string services = File.ReadAllText(list);
+			File.AppendAllText(list, "\nFailing Service=false\n");
+			try
+			{
+				int reports = 0;
+				for (int i = 0; i < 20; i++)
+				{
+					ServiceController sc = Array.Find(clsSvcRunCtl.GetServiceControllerList(""), s => s.DisplayName == "Failing Service");
+					Assert.True(Ui.WaitUntil(() => sc.Status == ServiceControllerStatus.Stopped));
+					clsSvcRunCtl ctl = new clsSvcRunCtl();
+					ctl.OnStatusNotify += now => Interlocked.Increment(ref reports);
+					Assert.True(ctl.Run(sc, ServiceControllerStatus.Running));
+				}
+				Thread.Sleep(1000);
+				int seen = reports;
+				Thread.Sleep(1000);
+				Assert.Equal(seen, reports);
+			}
+			finally
+			{
+				File.WriteAllText(list, services);
+			}
 		}
 	}
 }
