@@ -96,7 +96,7 @@ namespace ProcessViewWinApp
                 {
                     case ServiceControllerStatus.Stopped:
                     case ServiceControllerStatus.Running:
-                        if(this.toDoneStatus == scTmp.Status || wkStatus == ServiceControllerStatus.Stopped){
+                        if(this.toDoneStatus == wkStatus || wkStatus == ServiceControllerStatus.Stopped){
                             isDone = true;
                         }
                         break;
