@@ -9,12 +9,12 @@ using Xunit;
 namespace ProcessViewWinApp.Tests
 {
 	/// <summary>
-	/// One test a job, through the main window as the program joins its parts.
+	/// What a user does, through the main window as the program joins its parts.
 	/// </summary>
 	public class MainWindowTests
 	{
 		[Fact]
-		public void J1_ListsTheProcessesOfThisMachine()
+		public void ListsTheProcessesOfThisMachine()
 		{
 			Ui.Run(() =>
 			{
@@ -30,7 +30,7 @@ namespace ProcessViewWinApp.Tests
 		}
 
 		[Fact]
-		public void J2_RefreshAddsAStartedProcessAndRemovesAnEndedOne()
+		public void RefreshAddsAStartedProcessAndRemovesAnEndedOne()
 		{
 			Ui.Run(() =>
 			{
@@ -54,7 +54,7 @@ namespace ProcessViewWinApp.Tests
 		}
 
 		[Fact]
-		public void J7_SettingsComeBackOnTheNextStart()
+		public void SettingsComeBackOnTheNextStart()
 		{
 			Ui.Run(() =>
 			{
@@ -86,7 +86,7 @@ namespace ProcessViewWinApp.Tests
 		}
 
 		[Fact]
-		public void J3_DetailShowsTheProcessAndItsModulesAndClosingClearsTheView()
+		public void DetailShowsTheProcessAndItsModulesAndClosingClearsTheView()
 		{
 			Process child = null;
 			try
@@ -121,7 +121,7 @@ namespace ProcessViewWinApp.Tests
 		}
 
 		[Fact]
-		public void J3_DetailOfAProcessThatEndedAfterTheRefreshShowsItAsEnded()
+		public void DetailOfAProcessThatEndedAfterTheRefreshShowsItAsEnded()
 		{
 			Ui.Run(() =>
 			{
@@ -141,7 +141,7 @@ namespace ProcessViewWinApp.Tests
 		}
 
 		[Fact]
-		public void J4_ChangeHostListsTheProcessesOfTheNamedHost()
+		public void ChangeHostListsTheProcessesOfTheNamedHost()
 		{
 			Ui.Run(() =>
 			{
@@ -160,7 +160,7 @@ namespace ProcessViewWinApp.Tests
 		}
 
 		[Fact]
-		public void J5_ColumnSettingReordersAndHidesColumns()
+		public void ColumnSettingReordersAndHidesColumns()
 		{
 			Ui.Run(() =>
 			{
@@ -190,7 +190,7 @@ namespace ProcessViewWinApp.Tests
 		}
 
 		[Fact]
-		public void J6_VersionShowsTheVersionDialog()
+		public void VersionShowsTheVersionDialog()
 		{
 			Ui.Run(() =>
 			{
@@ -208,7 +208,7 @@ namespace ProcessViewWinApp.Tests
 		}
 
 		[Fact]
-		public void J8_LoggingWritesALineWhenTheFiguresChange()
+		public void LoggingWritesALineWhenTheFiguresChange()
 		{
 			string logDir = Ui.TempDir();
 			Ui.Run(() =>
@@ -235,7 +235,7 @@ namespace ProcessViewWinApp.Tests
 		}
 
 		[Fact]
-		public void J9_IdleProcessRunsTheChosenAction()
+		public void IdleProcessRunsTheChosenAction()
 		{
 			string marker = Path.Combine(Ui.TempDir(), "idle.txt");
 			Process child = Ui.StartSleep();
@@ -263,7 +263,7 @@ namespace ProcessViewWinApp.Tests
 		}
 
 		[Fact]
-		public void J10_AReservedNameIsLoggedWhenItStarts()
+		public void AReservedNameIsLoggedWhenItStarts()
 		{
 			string logDir = Ui.TempDir();
 			Process child = null;
@@ -294,7 +294,7 @@ namespace ProcessViewWinApp.Tests
 		}
 
 		[Fact]
-		public void J11_StressTabRunsFileAndMemoryStress()
+		public void StressTabRunsFileAndMemoryStress()
 		{
 			string stressFile = Path.Combine(Ui.TempDir(), "stress.txt");
 			Ui.Run(() =>
@@ -324,7 +324,7 @@ namespace ProcessViewWinApp.Tests
 		}
 
 		[Fact]
-		public void J12_ServiceTabStartsAndStopsAService()
+		public void ServiceTabStartsAndStopsAService()
 		{
 			Ui.Run(() =>
 			{

@@ -10,7 +10,7 @@ using Xunit;
 namespace ProcessViewWinApp.Tests
 {
 	/// <summary>
-	/// The rules, branches and error paths that the jobs rest on.
+	/// The rules, branches and error paths that the main window rests on.
 	/// </summary>
 	public class RuleTests
 	{
