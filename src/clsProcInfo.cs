@@ -162,8 +162,7 @@ namespace ProcessViewWinApp
             // デルタ変化分を計算する
             // handle
             tmpDelta = procNew.HandleCount - procBefore.HandleCount;
-            int tmpHandleCount = HandleCount + tmpDelta;
-            HandleCount = tmpHandleCount;
+            HandleCount += tmpDelta;
             if (tmpDelta != 0)
             {
                 HandleCountChanged = true;
@@ -175,8 +174,7 @@ namespace ProcessViewWinApp
 
             // PrivateMemorySize
             tmpDelta = procNew.PrivateMemorySize - procBefore.PrivateMemorySize;
-            int tmpPrivateMemorySize = PrivateMemorySize + tmpDelta;
-            PrivateMemorySize = tmpPrivateMemorySize;
+            PrivateMemorySize += tmpDelta;
             if (tmpDelta != 0)
             {
                 PrivateMemorySizeChanged = true;
@@ -188,8 +186,7 @@ namespace ProcessViewWinApp
 
             // Thread
             tmpDelta = procNew.Threads.Count - procBefore.Threads.Count;
-            int tmpThreadCount = ThreadCount + tmpDelta;
-            ThreadCount = tmpThreadCount;
+            ThreadCount += tmpDelta;
             if (tmpDelta != 0)
             {
                 ThreadCountChanged = true;

@@ -1021,8 +1021,7 @@ namespace ProcessViewWinApp
 			{
 				// Icon.FromHandle does not take ownership of the native handle, so disposing the
 				// Icon does not free hIcon.
-				Icon lDrawIcon = Icon.FromHandle(shfi.hIcon);
-				return lDrawIcon;
+				return Icon.FromHandle(shfi.hIcon);
 			}
 			else
 			{
