@@ -93,7 +93,7 @@ namespace ProcessViewWinApp
 			// after every pass.
 			this.timer = new System.Threading.Timer(
 				new System.Threading.TimerCallback(this.TimerCallback),
-				(object)this,
+				this,
 				this.Interval * 1000,
 				0);
 			this.thisThread.Priority = System.Threading.ThreadPriority.BelowNormal;
