@@ -118,7 +118,7 @@ namespace ProcessViewWinApp
                 {
                     // The name is resolved first, so an unknown host fails here and the method
                     // returns null.
-                    System.Net.IPHostEntry ipInfo = System.Net.Dns.GetHostByName(this.HostName);
+                    System.Net.Dns.GetHostByName(this.HostName);
                     procs = Process.GetProcesses(this.HostName);
                 }
             }
@@ -329,34 +329,34 @@ namespace ProcessViewWinApp
 
             reserveListDataTable.TableName = "ReserveListDataTable";
 
-            DataColumn boolColumn;
+            DataColumn dataColumn;
             DataRow myRow;
 
             // ResvEnabled(bool)
-            boolColumn = new DataColumn();
-            boolColumn.DataType = System.Type.GetType("System.Boolean");
-            boolColumn.ColumnName = "chkResvEnabled";
-            boolColumn.ReadOnly = false;
-            boolColumn.Unique = false;
-            boolColumn.AllowDBNull = false;
-            reserveListDataTable.Columns.Add(boolColumn);
+            dataColumn = new DataColumn();
+            dataColumn.DataType = System.Type.GetType("System.Boolean");
+            dataColumn.ColumnName = "chkResvEnabled";
+            dataColumn.ReadOnly = false;
+            dataColumn.Unique = false;
+            dataColumn.AllowDBNull = false;
+            reserveListDataTable.Columns.Add(dataColumn);
 
             // ResvDeleteOnStarted(bool)
-            boolColumn = new DataColumn();
-            boolColumn.DataType = System.Type.GetType("System.Boolean");
-            boolColumn.ColumnName = "chkResvDeleteOnStarted";
-            boolColumn.ReadOnly = false;
-            boolColumn.Unique = false;
-            boolColumn.AllowDBNull = false;
-            reserveListDataTable.Columns.Add(boolColumn);
+            dataColumn = new DataColumn();
+            dataColumn.DataType = System.Type.GetType("System.Boolean");
+            dataColumn.ColumnName = "chkResvDeleteOnStarted";
+            dataColumn.ReadOnly = false;
+            dataColumn.Unique = false;
+            dataColumn.AllowDBNull = false;
+            reserveListDataTable.Columns.Add(dataColumn);
 
             // ResvProcName(String)
-            boolColumn = new DataColumn();
-            boolColumn.DataType = System.Type.GetType("System.String");
-            boolColumn.ColumnName = "txResvProcName";
-            boolColumn.ReadOnly = false;
-            boolColumn.Unique = false;
-            reserveListDataTable.Columns.Add(boolColumn);
+            dataColumn = new DataColumn();
+            dataColumn.DataType = System.Type.GetType("System.String");
+            dataColumn.ColumnName = "txResvProcName";
+            dataColumn.ReadOnly = false;
+            dataColumn.Unique = false;
+            reserveListDataTable.Columns.Add(dataColumn);
 
             //
             // データ作り
